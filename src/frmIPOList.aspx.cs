@@ -45,14 +45,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
     /// </summary>
     private static bool isAllowedPostApplication;
 
-#pragma warning disable IDE1006 // Naming Styles
-    protected new System.Web.Profile.DefaultProfile Profile => (System.Web.Profile.DefaultProfile)Context.Profile;
-#pragma warning restore IDE1006 // Naming Styles
-
-#pragma warning disable IDE1006 // Naming Styles
-    protected new ASP.global_asax ApplicationInstance => (ASP.global_asax)Context.ApplicationInstance;
-#pragma warning restore IDE1006 // Naming Styles
-
 
     #region PAGE EVENTS
     protected void Page_Load(object sender, EventArgs e)
@@ -179,8 +171,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
         {
             response = new GenericResponse();
             bool isAdmin = GenericConfigManager.IsAdminUser;
-            // The response is created empty here, so binding happens only if its defaults already
-            // carry a dataset and a true status.
+            response = IPO.GetPastPrFutureIPO(SessionManager.GetLoggedinUser.UserInfo.IPOWEBConString, strMode, isAdmin);
             if (response.ResponseDataset != null && response.ResponseStatus)
             {
                 grdIPOList.DataSource = response.ResponseDataset.Tables[0];

@@ -59,7 +59,8 @@ case "${1:-}" in
         sqlite3 App_Data/IPO.db < tests/testdata.sql
         rm -f App_Data/ErrorLog.txt
         start_site
-        dotnet test tests
+        dotnet restore tests --source /opt/nuget/packages
+        dotnet test tests --no-restore
         ;;
     *)
         echo "usage: bash run.sh start|test" >&2

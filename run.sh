@@ -11,9 +11,9 @@ FCGI_PORT=${FCGI_PORT:-9000}
 RUN=$ROOT/.run
 
 install_packages() {
-    if ! command -v fastcgi-mono-server4 nginx sqlite3 mcs >/dev/null || [ ! -f /usr/lib/mono/4.5/Mono.Data.Sqlite.dll ]; then
+    if ! command -v fastcgi-mono-server4 nginx sqlite3 mcs curl >/dev/null || [ ! -f /usr/lib/mono/4.5/Mono.Data.Sqlite.dll ]; then
         apt-get update
-        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light sqlite3
+        DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light sqlite3 curl
     fi
 }
 

@@ -34,16 +34,15 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
     public string strViewCol = "View";
     public string strIPONameCol = "IPO Name";
     /// <summary>
-    /// These are static, so they are shared by every request and user in the app domain. The last
-    /// value set by SetIPOConfigurableTime or SetACLRestrictions applies to all later renders.
+    /// These are kept in ViewState, so each user's page keeps the values that SetIPOConfigurableTime
+    /// or SetACLRestrictions set on its first load; they are 0 until then.
     /// </summary>
-    private static int intHours;
-    private static int intMinutes;
+    private int intHours { get { return Convert.ToInt32(ViewState["intHours"]); } set { ViewState["intHours"] = value; } }
+    private int intMinutes { get { return Convert.ToInt32(ViewState["intMinutes"]); } set { ViewState["intMinutes"] = value; } }
     /// <summary>
-    /// This is set only on the admin path in SetACLRestrictions. Until then it keeps its default of
-    /// false or whatever an earlier request left in it.
+    /// This is set only on the admin path in SetACLRestrictions. Until then it is false.
     /// </summary>
-    private static bool isAllowedPostApplication;
+    private bool isAllowedPostApplication { get { return Convert.ToBoolean(ViewState["isAllowedPostApplication"]); } set { ViewState["isAllowedPostApplication"] = value; } }
 
 
     #region PAGE EVENTS
@@ -797,8 +796,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
             if (msg.Length > 0)
             {
                 args.IsValid = false;
-                // If the conversion throws, IsValid keeps its default and only the log records the
-                // failure.
                 ShowCustomizedErrorMessage(msg, Page, GetType());
             }
             else
@@ -809,6 +806,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmIPOList.aspx", "cvDateValidator_ServerValidate", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+            args.IsValid = false;
         }
     }
 

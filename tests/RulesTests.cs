@@ -64,12 +64,13 @@ public class RulesTests
     [Fact]
     public void AdminsApplyAfterTheEndTimeOnlyWithPostApplicationRight()
     {
+        Site noPostApplication = Site.SignIn("ADMIN4", 4, true);
         Site admin = Site.SignIn("ADMIN1", 1, true);
         admin.Click("btnPastIPO");
         Assert.True(HasApply(admin.Row("ENDTODAY")));
         Assert.False(HasApply(admin.Row("PAST01")));
 
-        Site noPostApplication = Site.SignIn("ADMIN4", 4, true);
+        // Signed in before ADMIN1, ADMIN4 still lists by its own group's rights.
         noPostApplication.Click("btnPastIPO");
         string[] endToday = noPostApplication.Row("ENDTODAY");
         Assert.Equal("Apply", Site.Text(endToday[0]));

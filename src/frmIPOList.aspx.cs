@@ -401,11 +401,11 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
     {
         try
         {
-            string strFromDateTime = string.Empty;
-            string strToDateTime = string.Empty;
-            string strFromDate = string.Empty;
-            string strToDate = string.Empty;
-            string strFromTime = string.Empty;
+            string strEndDateTime = string.Empty;
+            string strStartDateTime = string.Empty;
+            string strEndDate = string.Empty;
+            string strStartDate = string.Empty;
+            string strEndTime = string.Empty;
             string strLinkUrl = string.Empty;
             if (e.Row.RowType == DataControlRowType.Header)
             {
@@ -479,62 +479,62 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 lLnkEditSym.CommandArgument = e.Row.RowIndex.ToString();
 
                 //For displaying  endtime for application after configurable time
-                strFromDateTime = e.Row.Cells[7].Text.Trim();
-                strToDateTime = e.Row.Cells[6].Text.Trim();
+                strEndDateTime = e.Row.Cells[7].Text.Trim();
+                strStartDateTime = e.Row.Cells[6].Text.Trim();
 
-                DateTime dtStart;
+                DateTime dtEnd;
                 // The title text of the view link is passed to VerifyClientType as the IPO code.
                 string titleLinkUrl = ((HyperLink)e.Row.Cells[2].Controls[0]).Text;
-                if (DateTime.TryParse(strFromDateTime, out dtStart))
+                if (DateTime.TryParse(strEndDateTime, out dtEnd))
                 {
                     if (GenericConfigManager.IsAdminUser)
                     {
                         // For admin whole day should be as open only date check should be applied
-                        strFromTime = "23:59";
+                        strEndTime = "23:59";
                     }
                     else
                     {
-                        // Non-admins see the start moved by the configured offset, e.g. a start of
+                        // Non-admins see the end moved by the configured offset, e.g. an end of
                         // 10:00 with an offset of -00:30 becomes 09:30. The shifted time then
                         // feeds the expiry check below.
-                        dtStart = dtStart.AddHours(intHours);
-                        dtStart = dtStart.AddMinutes(intMinutes);
-                        strFromTime = dtStart.ToString("HH:mm");
+                        dtEnd = dtEnd.AddHours(intHours);
+                        dtEnd = dtEnd.AddMinutes(intMinutes);
+                        strEndTime = dtEnd.ToString("HH:mm");
                     }
-                    strFromDate = dtStart.ToString("dd-MM-yyyy");
+                    strEndDate = dtEnd.ToString("dd-MM-yyyy");
 
                 }
                 else
                 {
-                    strFromDate = strFromDateTime;
+                    strEndDate = strEndDateTime;
                 }
 
-                DateTime dtEnd;
-                if (DateTime.TryParse(strToDateTime, out dtEnd))
+                DateTime dtStart;
+                if (DateTime.TryParse(strStartDateTime, out dtStart))
                 {
-                    strToDate = dtEnd.ToString("dd-MM-yyyy");
+                    strStartDate = dtStart.ToString("dd-MM-yyyy");
                 }
                 else
                 {
-                    strToDate = strToDateTime;
+                    strStartDate = strStartDateTime;
                 }
 
                 //To display time without Sec
-                string strToTime = dtEnd.ToString("HH:mm");
+                string strStartTime = dtStart.ToString("HH:mm");
 
 
                 // A cell bound to an empty value renders as "&nbsp;". Rows with either date blank
                 // keep their raw text and never get an Apply link.
-                if (!(strFromDate == "&nbsp;") && !(strToDate == "&nbsp;"))
+                if (!(strEndDate == "&nbsp;") && !(strStartDate == "&nbsp;"))
                 {
-                    // The cell shows the shifted dtStart, so non-admins see the adjusted start
+                    // The cell shows the shifted dtEnd, so non-admins see the adjusted end
                     // time rather than the stored one.
-                    e.Row.Cells[7].Text = strFromDate + " " + dtStart.ToString("HH:mm:ss");
-                    e.Row.Cells[6].Text = strToDate + " " + dtEnd.ToString("HH:mm:ss");
+                    e.Row.Cells[7].Text = strEndDate + " " + dtEnd.ToString("HH:mm:ss");
+                    e.Row.Cells[6].Text = strStartDate + " " + dtStart.ToString("HH:mm:ss");
                 }
 
-                bool isIPOExpired = IsIPOExpired(strFromDate, strFromTime);
-                bool isForthComing = IsIPOForthComing(strToDate, strToTime);
+                bool isIPOExpired = IsIPOExpired(strEndDate, strEndTime);
+                bool isForthComing = IsIPOForthComing(strStartDate, strStartTime);
 
                 // This is read before cell 12 is rewritten to "Active" or "InActive" further down.
                 // Moving that rewrite above this line would make Convert.ToInt32 throw.
@@ -550,7 +550,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 // Apply is offered only when the issue is neither expired nor upcoming, the status
                 // cell is not 2, both dates are present and, for non-admins, the client type
                 // matches. Any failure blanks and disables the link.
-                if (isIPOExpired == false && isForthComing == false && iStatus != 2 && strFromDate != "&nbsp;" && strToDate != "&nbsp;" && IsCorrenctUser != false)
+                if (isIPOExpired == false && isForthComing == false && iStatus != 2 && strEndDate != "&nbsp;" && strStartDate != "&nbsp;" && IsCorrenctUser != false)
                 {
                     LinkButton lLnkApplySym = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkApply");
                     lLnkApplySym.CommandName = strApplyCol;
@@ -566,9 +566,9 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 }
 
                 // For admins this second check can re-enable Apply after it was blanked above. It
-                // uses the unshifted start time, so it may answer differently from isIPOExpired,
+                // uses the unshifted end time, so it may answer differently from isIPOExpired,
                 // which used 23:59.
-                bool postApplfrmEntry = IsIPOExpiredForPostModification(strFromDate, dtStart.ToString("HH:mm"));
+                bool postApplfrmEntry = IsIPOExpiredForPostModification(strEndDate, dtEnd.ToString("HH:mm"));
                 if (GenericConfigManager.IsAdminUser)
                 {
                     if (postApplfrmEntry && isIPOExpired == false)
@@ -845,7 +845,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
     }
 
     /// <summary>
-    /// The body is the same as IsIPOExpired, but this is called with the unshifted start time.
+    /// The body is the same as IsIPOExpired, but this is called with the unshifted end time.
     /// </summary>
     public bool IsIPOExpiredForPostModification(string strEndDate, string strEndTime)
     {

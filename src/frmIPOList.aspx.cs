@@ -484,7 +484,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
                 DateTime dtEnd;
                 // The title text of the view link is passed to VerifyClientType as the IPO code.
-                string titleLinkUrl = ((HyperLink)e.Row.Cells[2].Controls[0]).Text;
+                string strIPOCode = lnkView.Text;
                 if (DateTime.TryParse(strEndDateTime, out dtEnd))
                 {
                     if (GenericConfigManager.IsAdminUser)
@@ -541,16 +541,16 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 int iStatus = Convert.ToInt32(e.Row.Cells[12].Text.Trim());
 
                 //To Verify that client type of login user exists in IPO client type or not
-                bool IsCorrenctUser = true;
+                bool isCorrectUser = true;
                 if (!GenericConfigManager.IsAdminUser)
                 {
-                    IsCorrenctUser = VerifyClientType(titleLinkUrl);
+                    isCorrectUser = VerifyClientType(strIPOCode);
                 }
 
                 // Apply is offered only when the issue is neither expired nor upcoming, the status
                 // cell is not 2, both dates are present and, for non-admins, the client type
                 // matches. Any failure blanks and disables the link.
-                if (isIPOExpired == false && isForthComing == false && iStatus != 2 && strEndDate != "&nbsp;" && strStartDate != "&nbsp;" && IsCorrenctUser != false)
+                if (isIPOExpired == false && isForthComing == false && iStatus != 2 && strEndDate != "&nbsp;" && strStartDate != "&nbsp;" && isCorrectUser != false)
                 {
                     LinkButton lLnkApplySym = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkApply");
                     lLnkApplySym.CommandName = strApplyCol;
@@ -747,8 +747,8 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 // exist before events fire. It is done only for admins.
                 ButtonView.CommandArgument = Convert.ToString(e.Row.RowIndex);
 
-                LinkButton ButtonApply = (LinkButton)e.Row.Cells[1].FindControl("lnkEdit");
-                ButtonApply.CommandArgument = Convert.ToString(e.Row.RowIndex);
+                LinkButton ButtonEdit = (LinkButton)e.Row.Cells[1].FindControl("lnkEdit");
+                ButtonEdit.CommandArgument = Convert.ToString(e.Row.RowIndex);
             }
 
         }

@@ -168,7 +168,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
         GenericResponse response = null;
         try
         {
-            response = new GenericResponse();
             bool isAdmin = GenericConfigManager.IsAdminUser;
             response = IPO.GetPastPrFutureIPO(SessionManager.GetLoggedinUser.UserInfo.IPOWEBConString, strMode, isAdmin);
             if (response.ResponseDataset != null && response.ResponseStatus)
@@ -256,7 +255,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
             if (Page.IsValid)
             {
-                response = new GenericResponse();
 
                 string strIPOCode = "";
                 string strIPOName = "";
@@ -271,10 +269,10 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 strIPOCode = this.txtIPOCode.Value.ToUpper().Trim();
                 // The name is upper-cased but not trimmed, unlike the code.
                 strIPOName = this.txtIPOName.Value.ToUpper();
-                iIPOType = this.ddlIPOType.SelectedValue.ToString();
+                iIPOType = this.ddlIPOType.SelectedValue;
                 // Convert.ToInt32 throws if the offer type list has no numeric selection. The
                 // catch below then logs it and the grid stays as it was.
-                iOfferType = Convert.ToInt32(this.ddlOfferType.SelectedValue.ToString());
+                iOfferType = Convert.ToInt32(this.ddlOfferType.SelectedValue);
 
                 strFromDate = IPOCommonMethods.ConvertToNormalDate(this.txtFromDate.Text);
                 strToDate = IPOCommonMethods.ConvertToNormalDate(this.txtToDate.Text);
@@ -347,7 +345,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 strToDate = IPOCommonMethods.ConvertToNormalDate(this.txtToDate.Text);
 
 
-                BindData(this.txtIPOName.Value.ToString(), this.txtIPOCode.Value.ToString(), this.ddlIPOType.SelectedValue.ToString(), strFromDate, strToDate, Convert.ToInt32(this.ddlOfferType.SelectedValue.ToString()));
+                BindData(this.txtIPOName.Value, this.txtIPOCode.Value, this.ddlIPOType.SelectedValue, strFromDate, strToDate, Convert.ToInt32(this.ddlOfferType.SelectedValue));
             }
             else if (Convert.ToString(this.ViewState["Mode"]) == "C")
             {
@@ -439,7 +437,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                DataRowView drv = (DataRowView)e.Row.DataItem;
                 // This depends on the Edit column sitting at iEditIdx and holding a control with
                 // the ID lnkEdit. The Apply link is also looked up inside the same cell.
                 LinkButton lLnkEditSym = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkEdit");
@@ -607,7 +604,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                     e.Row.Cells[12].Text = "Active";
 
                 }
-                string iOnlineStatus = Convert.ToString(e.Row.Cells[3].Text.Trim());
                 if (Convert.ToInt32(e.Row.Cells[13].Text.Trim()) == (int)IPOTypeEnum.Fixed)
                 {
                     e.Row.Cells[13].Text = "Fixed";
@@ -656,7 +652,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 strFromDateTime = IPOCommonMethods.ConvertToNormalDate(this.txtFromDate.Text);
                 strToDateTime = IPOCommonMethods.ConvertToNormalDate(this.txtToDate.Text);
 
-                BindData(this.txtIPOName.Value.ToString(), this.txtIPOCode.Value.ToString(), this.ddlIPOType.SelectedValue.ToString(), strFromDateTime, strToDateTime, Convert.ToInt32(this.ddlOfferType.SelectedValue.ToString()));
+                BindData(this.txtIPOName.Value, this.txtIPOCode.Value, this.ddlIPOType.SelectedValue, strFromDateTime, strToDateTime, Convert.ToInt32(this.ddlOfferType.SelectedValue));
             }
             else if (Convert.ToString(this.ViewState["Mode"]) == "C")
             {
@@ -710,7 +706,6 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 {
                     if (GenericConfigManager.IsAdminUser == false)
                     {
-                        response = new GenericResponse();
                         UserDetails _userDetails = new UserDetails(SessionManager.GetLoggedinUser.UserInfo.IPOWEBConString);
                         response = _userDetails.GetClientUCCDetails(SessionManager.GetLoggedinUser.UserId, SessionManager.GetLoggedinUser.GroupId, SessionManager.GetLoggedinUser.UserInfo.WEBADMINConString);
 
@@ -774,8 +769,8 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
             string toDate = string.Empty;
             string msg = string.Empty;
 
-            fromDate = txtFromDate.Text.ToString();
-            toDate = txtToDate.Text.ToString();
+            fromDate = txtFromDate.Text;
+            toDate = txtToDate.Text;
 
             if (fromDate.Length > 0)
             {
@@ -823,7 +818,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
         try
         {
-            GenericResponse response = new GenericResponse();
+            GenericResponse response;
             string strCondition = string.Empty;
             strEndDate = IPOCommonMethods.ConvertToNormalDate(strEndDate);
             // The condition string is "yyyy-MM-dd HH:mm". If the date cannot convert, the catch
@@ -853,7 +848,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
         try
         {
-            GenericResponse response = new GenericResponse();
+            GenericResponse response;
             string strCondition = string.Empty;
             strEndDate = IPOCommonMethods.ConvertToNormalDate(strEndDate);
             strCondition = Convert.ToDateTime(strEndDate).ToString("yyyy-MM-dd") + " " + strEndTime;
@@ -887,7 +882,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
         try
         {
-            GenericResponse response = new GenericResponse();
+            GenericResponse response;
 
             string strCondition = string.Empty;
             strStartDate = IPOCommonMethods.ConvertToNormalDate(strStartDate);

@@ -331,8 +331,8 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
         {
             // Action and hidden columns are dropped and paging is turned off so the export holds
             // every row in a plain table. This must happen before the rebind below.
-            this.grdIPOList.Columns[0].Visible = false;
-            this.grdIPOList.Columns[1].Visible = false;
+            this.grdIPOList.Columns[this.iApplyIdx].Visible = false;
+            this.grdIPOList.Columns[this.iEditIdx].Visible = false;
             this.grdIPOList.Columns[4].Visible = false;
             this.grdIPOList.Columns[14].Visible = false;
             this.grdIPOList.AllowPaging = false;
@@ -429,7 +429,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 }
                 else
                 {
-                    e.Row.Cells[1].Style.Add("display", "none");
+                    e.Row.Cells[iEditIdx].Style.Add("display", "none");
                     e.Row.Cells[4].Style.Add("display", "none");
                     e.Row.Cells[14].Style.Add("display", "none");
                 }
@@ -441,7 +441,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 // the ID lnkEdit. The Apply link is also looked up inside the same cell.
                 LinkButton lLnkEditSym = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkEdit");
                  
-                HyperLink lnkView = (HyperLink)e.Row.Cells[2].Controls[0];
+                HyperLink lnkView = (HyperLink)e.Row.Cells[iViewIdx].Controls[0];
 
                 // The URL held in cell 14 drives the link. Cell 14 itself is hidden for every user
                 // type below.
@@ -545,9 +545,9 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 }
 
                 // Apply is offered only when the issue is neither expired nor upcoming, the status
-                // cell is not 2, both dates are present and, for non-admins, the client type
+                // is not InActive, both dates are present and, for non-admins, the client type
                 // matches. Any failure blanks and disables the link.
-                if (isIPOExpired == false && isForthComing == false && iStatus != 2 && strEndDate != "&nbsp;" && strStartDate != "&nbsp;" && isCorrectUser != false)
+                if (isIPOExpired == false && isForthComing == false && iStatus != (int)ActiveStatusEnum.InActive && strEndDate != "&nbsp;" && strStartDate != "&nbsp;" && isCorrectUser != false)
                 {
                     LinkButton lLnkApplySym = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkApply");
                     lLnkApplySym.CommandName = strApplyCol;
@@ -742,7 +742,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
                 // exist before events fire. It is done only for admins.
                 ButtonView.CommandArgument = Convert.ToString(e.Row.RowIndex);
 
-                LinkButton ButtonEdit = (LinkButton)e.Row.Cells[1].FindControl("lnkEdit");
+                LinkButton ButtonEdit = (LinkButton)e.Row.Cells[iEditIdx].FindControl("lnkEdit");
                 ButtonEdit.CommandArgument = Convert.ToString(e.Row.RowIndex);
             }
 
@@ -805,7 +805,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
         }
     }
 
-    #region Check wheter IPO is expired or not
+    #region Check whether IPO is expired or not
     /// <summary>
     /// To check IPO is expired or not
     /// </summary>
@@ -869,7 +869,7 @@ public partial class Admin_IPO_frmIPOList : BasePage, IRequiresSessionState
 
     #endregion
 
-    #region Check wheter IPO is FORTHCOMING or not
+    #region Check whether IPO is FORTHCOMING or not
     /// <summary>
     /// To check IPO is FORTHCOMING or not
     /// </summary>

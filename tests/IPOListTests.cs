@@ -6,7 +6,7 @@ using System.Net.Http;
 using Xunit;
 
 /// <summary>
-/// The IPO list's own jobs: the lists by mode, search, View All, paging, Excel export and row display.
+/// What the IPO list does for every user: the lists by mode, search, View All, paging, Excel export and row display.
 /// Test data: tests/testdata.sql.
 /// </summary>
 public class IPOListTests
